@@ -192,7 +192,7 @@ namespace PELTELIN.CADD.RebarData
                 }
                 if (stringcellValue == "subunit")
                 {
-                    if (i > 3)
+                    if (i > 1)
                     {
                         if (isFirstSub)
                         {

@@ -12,8 +12,7 @@ namespace PELTELIN.CADD.RebarData
             using (var workbook = new XLWorkbook(filename))
             {
                 var workSheet = workbook.Worksheet("RebarData");
-                List<UnitData> list = LoadUnitData(workSheet);
-                return list;
+                return LoadUnitData(workSheet);
             }
         }
         private static List<UnitData> LoadUnitData(IXLWorksheet workSheet)

@@ -222,9 +222,8 @@ namespace PELTELIN.CADD.RebarData
 
         public static string Fraction(string column)
         {
-            string value = column;
             string fracValue = "";
-            switch (value)
+            switch (column)
             {
                 case "1/4":
                     fracValue = "¼";
